@@ -892,7 +892,7 @@ public class SamBoardController : BaseBoardController
         this.btnSkipTurn.gameObject.SetActive(false);
     }
 
-    public IEnumerator onEndGame(OperationResponse operation_response)
+    public override IEnumerator onEndGame(OperationResponse operation_response)
     {
         int[] rank_in_boards = (int[])operation_response[(byte)1];
         long[] balances = (long[])operation_response[(byte)2];

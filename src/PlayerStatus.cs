@@ -1,0 +1,7 @@
+public enum PlayerStatus
+{
+    VIEWING,
+    WAITING,
+    PLAYING,
+    FINISHED
+}
