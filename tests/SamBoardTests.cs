@@ -157,6 +157,7 @@ public class SamBoardTests
         Assert.Equal(new[] { "3s", "4s", "5s", "7d", "8c", "9s", "5h", "Jh", "Kd", "2s" }, Sprites(mine.ListCards));
         Assert.Equal(mine.CardsArea.transform.position, mine.ListCardItems[3].transform.position);
         TableScene.Click(mine.ListCardItems[1].gameObject);
+        Assert.True(mine.ListCardItems[1].transform.position.y > mine.CardsArea.transform.position.y);
         TableScene.Click(mine.ListCardItems[8].gameObject);
         TableScene.Click(table.Board.btnGambleCards.gameObject);
         Assert.Empty(table.Sent);
