@@ -68,12 +68,7 @@ namespace UnityEngine
         public void SetActive(bool value) { Change(() => active = value); }
 
         /// <summary>Starts a built scene, as the engine does when it loads one.</summary>
-        public void Load()
-        {
-            loaded = true;
-            if (active)
-                Broadcast(true);
-        }
+        public void Load() { Change(() => loaded = true); }
 
         public void SendMessage(string methodName)
         {
