@@ -854,7 +854,7 @@ public class SamBoardController : BaseBoardController
 				foreach (CCard card_ob in BoardCards)
 				{
 					// Other players' played cards take face-down slots from the front in order, so
-					// CardsUsedCount points at the next unused slot and RemainCard is 10 minus it.
+					// CardsUsedCount points at the next unused slot.
 					CardItemController item = remainCardItems[TurnPlayer.CardsUsedCount++];
 					item.show(card_ob.SpriteName, true, null);
 					item.onMoveCard (item.gameObject.transform.position, new_pos, 0.25f,true);
@@ -862,9 +862,10 @@ public class SamBoardController : BaseBoardController
 					item.setDepth (this.BoardCardDepth++);
 					this.BoardCardItems.Add (item);
 				}
-				// Example: after playing 3 cards and then 2, CardsUsedCount is 5 and the remaining
-				// count shown is 10 - 5 = 5.
-				TurnPlayer.RemainCard = 10 - TurnPlayer.CardsUsedCount;
+				// Example: after playing 3 cards and then 2, the remaining count shown is 10 - 5 = 5.
+				// A rejoin starts CardsUsedCount at 0 with the cards still held in the front slots,
+				// so the count is taken from RemainCard and not from it.
+				TurnPlayer.RemainCard -= card_values.Length;
 				TurnPlayer.setRemainCards (true);
 			}
 		    

@@ -64,6 +64,9 @@ public class SamBoardTests
         Assert.Equal("15", mine.lblTimer.text);
         Assert.True(table.Board.btnGambleCards.gameObject.activeSelf);
         Assert.False(table.Board.btnGambleCards.isEnabled);
+        table.Turn(SamStatus.CONTINUE_ROUND, 2, 102, 3, 20);
+        table.Turn(SamStatus.GAMBLE_CARD, 2, (int)SamCardType.PAIR, 3, new[] { 28, 30 }, 4, -1, 5, false);
+        Assert.Equal("6", lan.lblRemainCards.text);
     }
 
     [Fact]
