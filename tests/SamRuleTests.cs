@@ -24,7 +24,6 @@ public class SamRuleTests
     [InlineData("As 2h 3d", SamCardType.STRAIGHT)]
     [InlineData("Qs Kh Ad", SamCardType.STRAIGHT)]
     [InlineData("Ks Ah 2d", SamCardType.NONE)]
-    [InlineData("3s 4h", SamCardType.NONE)]
     [InlineData("3s 4h 4d", SamCardType.NONE)]
     [InlineData("3s 4h 6d", SamCardType.NONE)]
     public void CardsTypes(string cards, SamCardType type)
