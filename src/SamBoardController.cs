@@ -152,7 +152,7 @@ public class SamBoardController : BaseBoardController
                     {
                         // IndexOf on every item gives the slot number; it is captured per loop
                         // pass so each click handler keeps its own index.
-                        int card_index = (int)player.ListCardItems.IndexOf(itemCard);
+                        int card_index = player.ListCardItems.IndexOf(itemCard);
                         // Slots at or beyond the remaining count belong to cards already played,
                         // so they stay hidden.
                         if (card_index >= player.RemainCard)
@@ -170,7 +170,7 @@ public class SamBoardController : BaseBoardController
                 {
                     foreach (CardItemController itemCard in player.ListCardItems)
                     {
-                        int card_index = (int)player.ListCardItems.IndexOf(itemCard);
+                        int card_index = player.ListCardItems.IndexOf(itemCard);
                         if (card_index >= player.RemainCard)
                             itemCard.gameObject.SetActive(false);
                         else
@@ -393,7 +393,7 @@ public class SamBoardController : BaseBoardController
                     player.gameObject.transform.localPosition = GameConfigs.MinePlayerPositionWhenPlaying[this.GameId];
                     foreach (CardItemController itemCard in player.ListCardItems)
                     {
-                        int card_index = (int)player.ListCardItems.IndexOf(itemCard);
+                        int card_index = player.ListCardItems.IndexOf(itemCard);
                         itemCard.setDepth(card_index);
                         itemCard.show(player.ListCards[card_index].SpriteName, false, () => this.onPlayerClickCard(playerId, card_index), player.CardsArea.transform.position);
                     }
@@ -402,7 +402,7 @@ public class SamBoardController : BaseBoardController
                 {
                     foreach (CardItemController itemCard in player.ListCardItems)
                     {
-                        int card_index = (int)player.ListCardItems.IndexOf(itemCard);
+                        int card_index = player.ListCardItems.IndexOf(itemCard);
                         itemCard.setDepth(card_index);
                         itemCard.show(string.Empty, false, null);
                     }
@@ -951,7 +951,7 @@ public class SamBoardController : BaseBoardController
         // the player's role when the game ended.
         var viewing = this.Mine.Status == PlayerStatus.VIEWING;
         setPlayerBalances(balances, chips);
-        yield return new WaitForSeconds((float)wait_time);
+        yield return new WaitForSeconds(wait_time);
         if (!viewing)
         {
             onWait();
