@@ -500,8 +500,7 @@ public class SamBoardController : BaseBoardController
             bool oneCard = (bool)operation_response[(byte)5];
             if (oneCard)
             {
-                SamPlayerController splayer = (SamPlayerController)getPlayerById(TurnPlayer.Id);
-                splayer.iconOneCard.SetActive(true);
+                TurnPlayer.iconOneCard.SetActive(true);
             }
         }
         else if (state == SamStatus.NOT_GAMBLE_CARD)
@@ -613,17 +612,16 @@ public class SamBoardController : BaseBoardController
         {
             for (int i = 0; i < 10; i++)
             {
-                int card_index = i;
                 for (int j = 0; j < this.ListPlayerIds.Count; j++)
                 {
                     BasePlayerController player = this.getPlayerByIndex(j);
                     CardItemController card_item = player.ListCardItems[i];
                     card_item.init();
                     Vector3 new_pos = player.CardsArea.transform.position;
-                    card_item.setDepth(card_index);
+                    card_item.setDepth(i);
                     if (player.Id == this.Mine.Id)
                     {
-                        new_pos += GameConfigs.CardOnHandOffset * card_index;
+                        new_pos += GameConfigs.CardOnHandOffset * i;
                         card_item.onZoomIn(0.15f);
                         card_item.onMoveCard(Vector3.zero, new_pos, 0.25f, true);
                         card_item.onOpenCard(0.15f, 0.2f);
@@ -814,12 +812,9 @@ public class SamBoardController : BaseBoardController
 			if (is_mine) 
 			{
 				foreach (int val in card_values) {
-					// The lambda captures this copy of the loop value, so the Value lookup matches
-					// this card.
-					var item = val;
 					// Values the server sends that are not in the local hand are skipped, so
 					// BoardCards may end up with fewer cards than card_values.
-					var temp = remainCards.FirstOrDefault (c => c.Value == item);
+					var temp = remainCards.FirstOrDefault (c => c.Value == val);
 					if (temp != null) {
 						BoardCards.Add (temp);
 					}
@@ -827,8 +822,7 @@ public class SamBoardController : BaseBoardController
 				SamRule.sortCards(ref this.BoardCards, false, Utils.Dir.ASCENDING);
 				foreach (var item in BoardCards) 
 				{
-					var card = item;
-					var temp = remainCards.FirstOrDefault (c => c.Value == card.Value);
+					var temp = remainCards.FirstOrDefault (c => c.Value == item.Value);
 					// temp.Index picks the card item for this card, so Index must still match the
 					// slot in ListCardItems; cards are removed from the list only after their slot
 					// has been read.
