@@ -303,8 +303,7 @@ public class SamBoardController : BaseBoardController
         for (int i = 0; i < this.ListPlayerIds.Count; i++)
         {
             SamPlayerController player = (SamPlayerController)getPlayerByIndex(i);
-            // Ten is the per-player slot count that the deal code also uses.
-            for (int j = 0; j < 10; j++)
+            for (int j = 0; j < GameConfigs.NumCardsPerPlayer[this.GameId]; j++)
             {
                 CardItemController itemCard = player.ListCardItems[j];
                 itemCard.init();
@@ -417,7 +416,7 @@ public class SamBoardController : BaseBoardController
 
                 }
                 player.CardsUsedCount = 0;
-                player.RemainCard = 10;
+                player.RemainCard = GameConfigs.NumCardsPerPlayer[this.GameId];
                 player.setRemainCards(false);
                 player.StraightSorted = false;
 
@@ -610,7 +609,7 @@ public class SamBoardController : BaseBoardController
         // false places cards at once for a rejoin.
         if (effect)
         {
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < GameConfigs.NumCardsPerPlayer[this.GameId]; i++)
             {
                 for (int j = 0; j < this.ListPlayerIds.Count; j++)
                 {
