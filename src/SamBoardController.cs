@@ -813,26 +813,26 @@ public class SamBoardController : BaseBoardController
 				foreach (int val in card_values) {
 					// Values the server sends that are not in the local hand are skipped, so
 					// BoardCards may end up with fewer cards than card_values.
-					var temp = remainCards.FirstOrDefault (c => c.Value == val);
-					if (temp != null) {
-						BoardCards.Add (temp);
+					var handCard = remainCards.FirstOrDefault (c => c.Value == val);
+					if (handCard != null) {
+						BoardCards.Add (handCard);
 					}
 				}
 				SamRule.sortCards(ref this.BoardCards, false, Utils.Dir.ASCENDING);
 				foreach (var item in BoardCards) 
 				{
-					var temp = remainCards.FirstOrDefault (c => c.Value == item.Value);
-					// temp.Index picks the card item for this card, so Index must still match the
+					var handCard = remainCards.FirstOrDefault (c => c.Value == item.Value);
+					// handCard.Index picks the card item for this card, so Index must still match the
 					// slot in ListCardItems; cards are removed from the list only after their slot
 					// has been read.
-					var cardItem = remainCardItems [temp.Index];
+					var cardItem = remainCardItems [handCard.Index];
 					cardItem.onMoveCard (cardItem.gameObject.transform.position, new_pos, 0.25f,true);
 					new_pos += GameConfigs.CardOnBoardOffset;
 					cardItem.onZoomOut (0.25f);
 					cardItem.Opened = true;
 					cardItem.setDepth (this.BoardCardDepth++);
 					this.BoardCardItems.Add (cardItem);
-					remainCards.Remove (temp);
+					remainCards.Remove (handCard);
 				}
 				TurnPlayer.onSortCards (false);
 			} 
