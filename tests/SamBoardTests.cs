@@ -5,7 +5,7 @@ using Xunit;
 // The board, GameController and the scripts keep static state, as in Unity: one table at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each job of the table, through GameController's response handler and the clicks, on the start's scene.</summary>
+/// <summary>The table at play, through GameController's response handler and the clicks, on the start's scene.</summary>
 public class SamBoardTests
 {
     const int Mine = ShortGame.Mine;
